@@ -17,7 +17,7 @@ namespace DependencyModule
             }
         }
 
-        public static readonly string SystemDirectory = Path.GetPathRoot(Environment.SystemDirectory);
+        public static readonly string SystemDirectory = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar);
         public const string DependenciesCatalog = "Dependencies";
         public const string CipherLibsDir = "CipherLibsV3";
         public static bool Is_x64_Process = IntPtr.Size == 8;

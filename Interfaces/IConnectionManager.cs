@@ -1,0 +1,14 @@
+namespace Interfaces
+{
+    /// <summary>
+    /// The host program's network connections.
+    /// </summary>
+    public interface IConnectionManager
+    {
+        bool IsInitialized { get; }
+
+        bool IsConnected { get; set; }
+
+        void Start();
+    }
+}
