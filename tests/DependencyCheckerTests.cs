@@ -13,7 +13,7 @@ namespace Tests
 
         public DependencyCheckerTests()
         {
-            DependencyProperties.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            TestEnvironment.Prepare();
             DeleteVC2015Keys();
         }
 
@@ -70,7 +70,7 @@ namespace Tests
             }
             finally
             {
-                DependencyProperties.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                TestEnvironment.Prepare();
                 Directory.Delete(directory, true);
             }
         }

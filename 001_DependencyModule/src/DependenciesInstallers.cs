@@ -20,7 +20,7 @@ namespace DependencyModule
 
                 var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, currentArchitexture);
 
-                string uri = $@"http://files.example/dispatcher/archive/Microsoft_Visual_Cpp/2015_Update_3_RC/{currentArchitexture}";
+                string uri = $@"{DependencyProperties.FTPServerUrl}Microsoft_Visual_Cpp/2015_Update_3_RC/{currentArchitexture}";
 
                 DownloadFile(uri, localFilePath);
 
@@ -44,7 +44,7 @@ namespace DependencyModule
 
                 var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, Path.Combine("CipherLibsV3", fileName));
 
-                string uri = $@"http://files.example/dispatcher/archive/CipherLibsV3/{fileName}";
+                string uri = $@"{DependencyProperties.FTPServerUrl}CipherLibsV3/{fileName}";
 
                 DownloadFile(uri, localFilePath);
 

@@ -108,14 +108,14 @@ namespace DependencyModule
 
                 foreach (var path in paths)
                 {
-                    Log.Info($"Видалення " + Path.GetDirectoryName(path) + "...");
+                    Log.Info($"Видалення " + path + "...");
 
                     if (File.Exists(path))
                         File.Delete(path);
                     else if (Directory.Exists(path))
                         Directory.Delete(path, true);
                     else
-                        Log.Info(Path.GetDirectoryName(path) + " Не знайдено.");
+                        Log.Info(path + " Не знайдено.");
                 }
 
                 return true;

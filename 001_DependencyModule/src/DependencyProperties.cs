@@ -7,7 +7,7 @@ namespace DependencyModule
 {
     public static class DependencyProperties
     {
-        public const string FTPServerUrl = "http://files.example/dispatcher/archive/";
+        public static string FTPServerUrl = "http://files.example/dispatcher/archive/";
 
         public static string LocalDirectory
         {
@@ -23,7 +23,7 @@ namespace DependencyModule
         public static bool Is_x64_Process = IntPtr.Size == 8;
         public static string CurrentDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
 
-        public static Dictionary<string, List<string>> DependenciesCache { get; } = new Dictionary<string, List<string>>
+        public static Dictionary<string, List<string>> DependenciesCache => new Dictionary<string, List<string>>
         {
             //Add new cache pathes
             { "Microsoft Visual C++ 2015",  new List<string>()

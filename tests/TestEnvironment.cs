@@ -1,0 +1,17 @@
+using System;
+using DependencyModule;
+
+namespace Tests
+{
+    internal static class TestEnvironment
+    {
+        /// <summary>
+        /// Points the module at the tests' own folder and at the archive server that stubs/with-stubs.sh serves.
+        /// </summary>
+        public static void Prepare()
+        {
+            DependencyProperties.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            DependencyProperties.FTPServerUrl = Environment.GetEnvironmentVariable("ARCHIVE_SERVER_URL");
+        }
+    }
+}
