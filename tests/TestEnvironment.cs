@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using DependencyModule;
 
 namespace Tests
@@ -10,7 +11,7 @@ namespace Tests
         /// </summary>
         public static void Prepare()
         {
-            DependencyProperties.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            DependencyProperties.CurrentDirectory = Path.GetDirectoryName(typeof(TestEnvironment).Assembly.Location);
             DependencyProperties.FTPServerUrl = Environment.GetEnvironmentVariable("ARCHIVE_SERVER_URL");
         }
     }

@@ -1,0 +1,57 @@
+using System.Linq;
+using System.Text;
+using CipherWrapperNET;
+using DependencyModule;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Removes the cipher libraries before the class first touches CipherWrapper, so that its first call installs them.
+    /// </summary>
+    public class CipherLibsRemoved
+    {
+        public CipherLibsRemoved()
+        {
+            TestEnvironment.Prepare();
+            string message;
+            Assert.True(new DependencyInstaller().ClearDependenciesCache("CipherLibsV3", out message));
+        }
+    }
+
+    public class CipherWrapperTests : IClassFixture<CipherLibsRemoved>
+    {
+        private static readonly byte[] Message = Encoding.UTF8.GetBytes("A message to sign and encrypt");
+
+        [Fact]
+        public void Signature_IsValidForItsDigestOnly()
+        {
+            byte[] privateKey, publicKey, hash, signature;
+
+            Assert.Equal(0, CipherWrapper.GenerateRSAKeys(out privateKey, out publicKey));
+            Assert.True(DependencyChecker.IsCipherLibsInstalled());
+            Assert.Equal(0, CipherWrapper.ComputeHash(Message, out hash, privateKey));
+            Assert.Equal(32, hash.Length);
+            Assert.Equal(0, CipherWrapper.CreateSign(privateKey, hash, out signature));
+
+            Assert.True(CipherWrapper.VerifySign(publicKey, hash, signature));
+            hash[0] ^= 1;
+            Assert.False(CipherWrapper.VerifySign(publicKey, hash, signature));
+        }
+
+        [Fact]
+        public void Dstu7624256_DecryptsWhatItEncryptedAndRefusesOtherInput()
+        {
+            byte[] key = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
+            byte[] encrypted, decrypted;
+
+            Assert.Equal(0, CipherWrapper.Dstu7624256Encrypt(key, Message, out encrypted));
+            Assert.NotEqual(Message, encrypted);
+            Assert.Equal(0, CipherWrapper.Dstu7624256Decrypt(key, encrypted, out decrypted));
+            Assert.Equal(Message, decrypted);
+
+            Assert.NotEqual(0, CipherWrapper.Dstu7624256Decrypt(key, Message, out decrypted));
+            Assert.Empty(decrypted);
+        }
+    }
+}
