@@ -1,4 +1,4 @@
-// Stand-in for the Visual C++ 2015 redistributable installer (vc_redist.x64.exe, vc_redist.x86.exe): given
+// Stand-in for the Visual C++ 2015 redistributable installer (vc_redist.x64.exe): given
 // /install, it records the runtime under the registry key that the module reads first, and prints a line.
 using System;
 using Microsoft.Win32;

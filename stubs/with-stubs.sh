@@ -11,7 +11,6 @@ mkdir -p "$build/bin" "$build/libs" "$build/registry" "$archive/Microsoft_Visual
 
 mcs -nologo -out:"$build/bin/cmd.exe" "$here/cmd.cs"
 mcs -nologo -out:"$archive/Microsoft_Visual_Cpp/2015_Update_3_RC/vc_redist.x64.exe" "$here/vc_redist.cs"
-cp "$archive/Microsoft_Visual_Cpp/2015_Update_3_RC/vc_redist.x64.exe" "$archive/Microsoft_Visual_Cpp/2015_Update_3_RC/vc_redist.x86.exe"
 g++ -shared -fPIC -O2 -fvisibility=hidden -fvisibility-inlines-hidden -o "$build/libs/CipherWrapperCppLib_x64.dll" "$here/CipherWrapperCppLib.cpp" -lcryptopp
 cp "$(readlink -f "$(g++ -print-file-name=libcryptopp.so)")" "$build/libs/CCPPLib.dll"
 rm -f "$archive/CipherLibsV3/x64.7z"
