@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using CipherWrapperNET;
 using DependencyModule;
@@ -37,6 +39,38 @@ namespace Tests
             Assert.True(CipherWrapper.VerifySign(publicKey, hash, signature));
             hash[0] ^= 1;
             Assert.False(CipherWrapper.VerifySign(publicKey, hash, signature));
+        }
+
+        [DllImport("libc")]
+        private static extern MallocInfo mallinfo();
+
+        /// <summary>
+        /// glibc's malloc statistics; AllocatedBytes is the space that the native heap holds in use.
+        /// </summary>
+        private struct MallocInfo
+        {
+            public int Arena, OrdinaryBlocks, SmallBlocks, MappedBlocks, MappedBytes, UnusedMaxBytes, FreeSmallBytes, AllocatedBytes, FreeBytes, KeepCost;
+        }
+
+        [Fact]
+        public void NativeBuffers_AreReleasedAfterEachCall()
+        {
+            byte[] privateKey, publicKey, hash, signature;
+            Action calls = () =>
+            {
+                CipherWrapper.GenerateRSAKeys(out privateKey, out publicKey, 512);
+                CipherWrapper.ComputeHash(Message, out hash, privateKey);
+                CipherWrapper.CreateSign(privateKey, hash, out signature);
+            };
+            calls();
+
+            int allocatedBefore = mallinfo().AllocatedBytes;
+            for (int i = 0; i < 200; i++)
+            {
+                calls();
+            }
+
+            Assert.InRange(mallinfo().AllocatedBytes - allocatedBefore, int.MinValue, 16 * 1024);
         }
 
         [Fact]

@@ -37,6 +37,13 @@ namespace Tests
         {
             Assert.False(DependencyChecker.IsVC2015Installed());
 
+            // The process is 64-bit, so only the x64 runtime counts.
+            using (var key = Registry.LocalMachine.CreateSubKey(RuntimesKey.Replace("x64", "x86")))
+            {
+                key.SetValue("Installed", 1);
+            }
+            Assert.False(DependencyChecker.IsVC2015Installed());
+
             using (var key = Registry.LocalMachine.CreateSubKey(RuntimesKey))
             {
                 key.SetValue("Installed", 1);
@@ -46,6 +53,7 @@ namespace Tests
 
             AddInstallerDependency("Microsoft.NET.Framework,v4.8", "Microsoft Visual C++ 2015 x64 Runtime");
             AddInstallerDependency("dotnet-runtime-x64", "Microsoft Visual C++ 2015 x64 Runtime");
+            AddInstallerDependency("Microsoft.VS.VC_RuntimeMinimumVSU_x86,v14", "Microsoft Visual C++ 2015 x86 Minimum Runtime");
             Assert.False(DependencyChecker.IsVC2015Installed());
 
             AddInstallerDependency("Microsoft.VS.VC_RuntimeMinimumVSU_amd64,v14", "Microsoft Visual C++ 2015 x64 Minimum Runtime");

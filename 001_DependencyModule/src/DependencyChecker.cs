@@ -20,7 +20,7 @@ namespace DependencyModule
                 @"SOFTWARE\Wow6432Node\Microsoft\VisualStudio\14.0\VC\Runtimes\x64"
             };
 
-            foreach (var vcKey in vcKeys)
+            foreach (var vcKey in vcKeys.Where(k => k.EndsWith(DependencyProperties.Is_x64_Process ? "x64" : "x86")))
             {
                 using (var key = Registry.LocalMachine.OpenSubKey(vcKey))
                 {
@@ -67,10 +67,10 @@ namespace DependencyModule
 
                         if (is64BitOS) // 64-бітна система
                         {
-                            // Перевіряємо спільний запис, який включає як x86, так і x64 пакети
-                            if (Regex.IsMatch(displayName, @"C\+\+ 2015.*(x64|x86)"))
+                            // Перевіряємо тільки x64, бо 64-бітний процес завантажує лише x64 бібліотеки
+                            if (Regex.IsMatch(displayName, @"C\+\+ 2015.*x64"))
                             {
-                                return true; // Знайдено оновлення для 64-бітної системи (може бути спільне)
+                                return true; // Знайдено оновлення для 64-бітної системи
                             }
                         }
                         else // 32-бітна система

@@ -390,8 +390,8 @@ namespace CipherWrapperNET
             pubKey = new byte[pubKeySize];
             Marshal.Copy(pub, pubKey, 0, pubKeySize);
 
-            priv = IntPtr.Zero;
-            pub = IntPtr.Zero;
+            Marshal.FreeCoTaskMem(priv);
+            Marshal.FreeCoTaskMem(pub);
 
             return retcode;
         }
@@ -405,7 +405,7 @@ namespace CipherWrapperNET
             signature = new byte[signatureLength];
             Marshal.Copy(signaturePtr, signature, 0, signatureLength);
 
-            signaturePtr = IntPtr.Zero;
+            Marshal.FreeCoTaskMem(signaturePtr);
 
             return retcode;
         }
@@ -424,7 +424,7 @@ namespace CipherWrapperNET
             hash = new byte[hashLength];
             Marshal.Copy(hashPtr, hash, 0, hashLength);
 
-            hashPtr = IntPtr.Zero;
+            Marshal.FreeCoTaskMem(hashPtr);
 
             return retcode;
         }
