@@ -16,11 +16,11 @@ namespace DependencyModule
         {
             lock (_locker)
             {
-                var currentArchitexture = DependencyProperties.Is_x64_Process ? "vc_redist.x64.exe" : "vc_redist.x86.exe";
+                var fileName = DependencyProperties.Is_x64_Process ? "vc_redist.x64.exe" : "vc_redist.x86.exe";
 
-                var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, currentArchitexture);
+                var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, fileName);
 
-                string uri = $@"{DependencyProperties.FTPServerUrl}Microsoft_Visual_Cpp/2015_Update_3_RC/{currentArchitexture}";
+                string uri = $@"{DependencyProperties.FTPServerUrl}Microsoft_Visual_Cpp/2015_Update_3_RC/{fileName}";
 
                 DownloadFile(uri, localFilePath);
 

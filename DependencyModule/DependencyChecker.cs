@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Win32;
 using System.IO;
 using System.Linq;
@@ -63,22 +62,20 @@ namespace DependencyModule
 
                         if (string.IsNullOrEmpty(displayName)) continue;
 
-                        bool is64BitOS = IntPtr.Size == 8;
-
-                        if (is64BitOS) // 64-бітна система
+                        if (DependencyProperties.Is_x64_Process) // 64-бітний процес
                         {
                             // Перевіряємо тільки x64, бо 64-бітний процес завантажує лише x64 бібліотеки
                             if (Regex.IsMatch(displayName, @"C\+\+ 2015.*x64"))
                             {
-                                return true; // Знайдено оновлення для 64-бітної системи
+                                return true; // Знайдено оновлення для 64-бітного процесу
                             }
                         }
-                        else // 32-бітна система
+                        else // 32-бітний процес
                         {
-                            // Перевіряємо тільки x86 для 32-бітної системи
+                            // Перевіряємо тільки x86 для 32-бітного процесу
                             if (Regex.IsMatch(displayName, @"C\+\+ 2015.*x86"))
                             {
-                                return true; // Знайдено оновлення для 32-бітної системи
+                                return true; // Знайдено оновлення для 32-бітного процесу
                             }
                         }
                     }
@@ -94,9 +91,9 @@ namespace DependencyModule
 
             libNames.Add(DependencyProperties.Is_x64_Process ? "CipherWrapperCppLib_x64.dll" : "CipherWrapperCppLib.dll");
 
-            string currentArchitexture = DependencyProperties.Is_x64_Process ? "x64" : "x86";
+            string currentArchitecture = DependencyProperties.Is_x64_Process ? "x64" : "x86";
 
-            var libPath = Path.Combine(Path.Combine(DependencyProperties.CurrentDirectory, DependencyProperties.CipherLibsDir), currentArchitexture);
+            var libPath = Path.Combine(Path.Combine(DependencyProperties.CurrentDirectory, DependencyProperties.CipherLibsDir), currentArchitecture);
 
             return libNames.Select(f => Path.Combine(libPath, f)).All(f => File.Exists(f));
         }
