@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using DependencyModule;
-using CipherWrapperNET;
 
 namespace CipherWrapperNET
 {

@@ -42,7 +42,7 @@ namespace DependencyModule
             {
                 var fileName = DependencyProperties.Is_x64_Process ? "x64.7z" : "x86.7z";
 
-                var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, Path.Combine("CipherLibsV3", fileName));
+                var localFilePath = Path.Combine(DependencyProperties.LocalDirectory, Path.Combine(DependencyProperties.CipherLibsDir, fileName));
 
                 string uri = $@"{DependencyProperties.FTPServerUrl}CipherLibsV3/{fileName}";
 
@@ -54,7 +54,7 @@ namespace DependencyModule
                     {
                         Log.Info("Розпаковуємо файл: (" + Path.GetFileName(localFilePath) + ")...");
 
-                        var localLibPath = Path.Combine(Path.Combine(DependencyProperties.CurrentDirectory, "CipherLibsV3"), Path.GetFileNameWithoutExtension(fileName));
+                        var localLibPath = Path.Combine(Path.Combine(DependencyProperties.CurrentDirectory, DependencyProperties.CipherLibsDir), Path.GetFileNameWithoutExtension(fileName));
 
                         SevenZipHelper.ExtractArchiveFiles(localFilePath, localLibPath);
 

@@ -108,7 +108,7 @@ namespace DependencyModule
 
                 foreach (var path in paths)
                 {
-                    Log.Info($"Видалення " + path + "...");
+                    Log.Info("Видалення " + path + "...");
 
                     if (File.Exists(path))
                         File.Delete(path);
