@@ -64,13 +64,19 @@ namespace Tests
             };
             calls();
 
-            int allocatedBefore = mallinfo().AllocatedBytes;
-            for (int i = 0; i < 200; i++)
+            // Another thread of the test host may take native memory once while the calls run, so the least growth of a few batches counts.
+            int leastGrowth = int.MaxValue;
+            for (int batch = 0; batch < 5; batch++)
             {
-                calls();
+                int allocatedBefore = mallinfo().AllocatedBytes;
+                for (int i = 0; i < 200; i++)
+                {
+                    calls();
+                }
+                leastGrowth = Math.Min(leastGrowth, mallinfo().AllocatedBytes - allocatedBefore);
             }
 
-            Assert.InRange(mallinfo().AllocatedBytes - allocatedBefore, int.MinValue, 16 * 1024);
+            Assert.InRange(leastGrowth, int.MinValue, 4 * 1024);
         }
 
         [Fact]
